@@ -10,17 +10,39 @@ public class SettingsStoreTests
     public void SelfTestAsUsersRunItPassesAndLeavesItsFile()
     {
         using var state = new TempState();
-        var start = new ProcessStartInfo("mono", $"\"{typeof(SettingsStore).Assembly.Location}\" --self-test --state \"{state.Path}\"")
+        Assert.Equal(0, RunSelfTest($"--state \"{state.Path}\""));
+        var saved = state.Read();
+        Assert.Equal("42", saved["revision"]);
+        Assert.Equal("-0.375", saved["world_gravity"]);
+    }
+
+    [Fact]
+    public void SelfTestWithoutStateLeavesTheUsersSettingsAlone()
+    {
+        var exe = typeof(SettingsStore).Assembly.Location;
+        var userSettings = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(exe)!, "..", "runtime", "settings.ini"));
+        Directory.CreateDirectory(Path.GetDirectoryName(userSettings)!);
+        File.WriteAllText(userSettings, "revision=7\nworld_gravity=2.000\n");
+        try
+        {
+            Assert.Equal(0, RunSelfTest(""));
+            Assert.Equal("revision=7\nworld_gravity=2.000\n", File.ReadAllText(userSettings));
+        }
+        finally
+        {
+            File.Delete(userSettings);
+        }
+    }
+
+    private static int RunSelfTest(string stateArguments)
+    {
+        var start = new ProcessStartInfo("mono", $"\"{typeof(SettingsStore).Assembly.Location}\" --self-test {stateArguments}")
         {
             UseShellExecute = false,
         };
         using var process = Process.Start(start)!;
         process.WaitForExit();
-
-        Assert.Equal(0, process.ExitCode);
-        var saved = state.Read();
-        Assert.Equal("42", saved["revision"]);
-        Assert.Equal("-0.375", saved["world_gravity"]);
+        return process.ExitCode;
     }
 
     [Fact]

@@ -28,7 +28,9 @@ internal static class Program
         if (args.Contains("--self-test", StringComparer.OrdinalIgnoreCase))
         {
             // Self-test runs before the single-instance check, so it works while a panel is open.
-            return SelfTest(statePath);
+            // Without --state it writes a temporary file, so the user's settings are never replaced.
+            return SelfTest(ArgumentValue(args, "--state")
+                ?? Path.Combine(Path.GetTempPath(), "CrabRunTweaks.self-test.ini"));
         }
 
         using Mutex instance = new(true, MutexName, out bool createdNew);

@@ -64,7 +64,7 @@ internal static class SettingsStore
         IReadOnlyDictionary<string, decimal> values,
         int revision)
     {
-        Directory.CreateDirectory(Path.GetDirectoryName(path) ?? AppContext.BaseDirectory);
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)) ?? AppContext.BaseDirectory);
         var builder = new System.Text.StringBuilder();
         builder.Append("revision=")
             .Append(revision.ToString(CultureInfo.InvariantCulture))
